@@ -1,0 +1,7 @@
+namespace KpopQuiz.Core.Services
+{
+	public interface IInAppPurchase
+	{
+		string ProductId { get; set; }
+	}
+}

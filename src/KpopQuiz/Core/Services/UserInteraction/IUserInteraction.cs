@@ -1,0 +1,11 @@
+using System;
+using System.Threading.Tasks;
+
+namespace KpopQuiz.Core.Services.UserInteraction
+{
+	public interface IUserInteraction
+	{
+		Task<bool> ConfirmAsync(string message, string title = "", string okButton = "OK", string cancelButton = "Cancel");
+		void Alert(string message, Action done = null, string title = "", string okButton = "OK");
+	}
+}
