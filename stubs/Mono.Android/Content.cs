@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.Encodings.Web;
 using System.Text.Json;
 using Android.Runtime;
 using Android.Views;
@@ -153,6 +154,7 @@ namespace Android.Content
 	/// <summary>Typed values kept in memory and written to a file on every apply, so they survive a restart.</summary>
 	class SharedPreferences : ISharedPreferences
 	{
+		static readonly JsonSerializerOptions options = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 		readonly string file;
 		readonly Dictionary<string, JsonElement> values = new Dictionary<string, JsonElement>();
 
@@ -218,7 +220,7 @@ namespace Android.Content
 						staged.Clear();
 					}
 					Directory.CreateDirectory(Path.GetDirectoryName(prefs.file));
-					File.WriteAllText(prefs.file, JsonSerializer.Serialize(prefs.values));
+					File.WriteAllText(prefs.file, JsonSerializer.Serialize(prefs.values, options));
 				}
 				return true;
 			}

@@ -129,10 +129,12 @@ namespace Android.Runtime
 
 		internal void Post(Action action) => queue.Add(action);
 
-		/// <summary>Runs the UI queue until nothing has come for a while.</summary>
+		int pending;
+
+		/// <summary>Runs the UI queue until nothing has come for a while (longer while async handlers are still running).</summary>
 		public void Settle()
 		{
-			while (queue.TryTake(out var action, 150))
+			while (queue.TryTake(out var action, Volatile.Read(ref pending) > 0 ? 1000 : 150))
 				action();
 		}
 
@@ -289,6 +291,10 @@ namespace Android.Runtime
 			}
 
 			public override SynchronizationContext CreateCopy() => this;
+
+			public override void OperationStarted() => Interlocked.Increment(ref device.pending);
+
+			public override void OperationCompleted() => Interlocked.Decrement(ref device.pending);
 		}
 	}
 }
