@@ -261,7 +261,7 @@ namespace Android.Runtime
 		internal void Open(Intent intent)
 		{
 			string scheme = intent.Data?.Scheme;
-			string what = intent.Action + " " + (intent.Data?.ToString() ?? "") + (intent.Type != null ? " type=" + intent.Type : "");
+			string what = intent.Action + (intent.Data != null ? " " + intent.Data : "") + (intent.Type != null ? " type=" + intent.Type : "");
 			if (intent.Action == Intent.ActionChooser)
 			{
 				var target = (Intent)intent.GetParcelableExtra(Intent.ExtraIntent);
@@ -271,7 +271,7 @@ namespace Android.Runtime
 			}
 			else if (intent.Action == Intent.ActionView && scheme != "http" && scheme != "https" && !(scheme == "market" && StoreInstalled))
 				throw new ActivityNotFoundException("No Activity found to handle " + intent.Action + " " + intent.Data);
-			Write("open: " + what.Trim());
+			Write("open: " + what);
 		}
 
 		class UiContext : SynchronizationContext
