@@ -83,10 +83,10 @@ namespace AuditApp.Android
 				.SetTitle(PromptTitle)
 				.SetPositiveButton(ReviewAppStoreButtonText, (s, e) =>
 				{
-					prefs.Edit().PutBoolean(DontRemindKey, true).Apply();
 					try
 					{
 						activity.StartActivity(new Intent(Intent.ActionView, global::Android.Net.Uri.Parse("market://details?id=" + activity.PackageName)));
+						prefs.Edit().PutBoolean(DontRemindKey, true).Apply();
 					}
 					catch (ActivityNotFoundException)
 					{

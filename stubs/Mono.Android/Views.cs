@@ -18,7 +18,6 @@ namespace Android.Views
 	public class View : Java.Lang.Object
 	{
 		internal int width, height;
-		EventHandler click;
 
 		public View(Context context) { Context = context; }
 
@@ -37,13 +36,13 @@ namespace Android.Views
 		public int MeasuredWidth => Width;
 		public int MeasuredHeight => Height;
 
-		public event EventHandler Click { add { click += value; } remove { click -= value; } }
+		public event EventHandler Click;
 
 		public bool PerformClick()
 		{
-			if (click == null)
+			if (Click == null)
 				return false;
-			click(this, EventArgs.Empty);
+			Click(this, EventArgs.Empty);
 			return true;
 		}
 

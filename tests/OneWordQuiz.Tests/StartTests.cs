@@ -46,6 +46,10 @@ namespace OneWordQuiz.Tests
 				phone.Device.StoreInstalled = true;
 				phone.Device.Back();
 				phone.Device.Launch();
+				phone.Tap("Rate now");
+				Assert.True(phone.Logged("open: android.intent.action.VIEW market://details?id=com.example.onewordquiz"));
+				phone.Device.Back();
+				phone.Device.Launch();
 				Assert.Null(phone.Device.Find("Rate now"));
 			}
 		}
@@ -53,10 +57,8 @@ namespace OneWordQuiz.Tests
 		[Fact]
 		public void RemindLaterWaitsADayAndDontRemindStopsThePrompt()
 		{
-			using (var phone = new Phone(launch: false))
+			using (var phone = new Phone())
 			{
-				phone.Device.StoreInstalled = true;
-				phone.Device.Launch();
 				var prefs = phone.Device.TopActivity.GetSharedPreferences("auditapp", Android.Content.FileCreationMode.Private);
 				prefs.Edit().PutInt("audit_uses", 5).PutLong("audit_first_use", System.DateTime.UtcNow.AddMinutes(-1).Ticks).Apply();
 				phone.Device.Back();
@@ -69,11 +71,10 @@ namespace OneWordQuiz.Tests
 				prefs.Edit().PutLong("audit_remind_after", 0).Apply();
 				phone.Device.Back();
 				phone.Device.Launch();
-				phone.Tap("Rate now");
-				Assert.True(phone.Logged("open: android.intent.action.VIEW market://details?id=com.example.onewordquiz"));
+				phone.Tap("Don't remind me");
 				phone.Device.Back();
 				phone.Device.Launch();
-				Assert.Null(phone.Device.Find("Don't remind me"));
+				Assert.Null(phone.Device.Find("Rate now"));
 			}
 		}
 	}
