@@ -46,7 +46,6 @@ namespace Android.App
 		public Window Window { get; }
 		public IWindowManager WindowManager { get; } = new WindowManagerImpl();
 		public string Title { get; set; }
-		public bool IsFinishing => finishing;
 
 		protected virtual void OnCreate(Bundle savedInstanceState) { }
 		protected virtual void OnStart() { }
@@ -190,7 +189,6 @@ namespace Android.App
 		public bool IsShowing => owner.Dialogs.Contains(this);
 
 		public event EventHandler CancelEvent;
-		public event EventHandler DismissEvent;
 
 		public void SetContentView(int layoutResID) => Window.SetContentView(LayoutInflater.From(Context).Inflate(layoutResID, null));
 
@@ -211,7 +209,6 @@ namespace Android.App
 			if (!IsShowing)
 				return;
 			owner.Dialogs.Remove(this);
-			DismissEvent?.Invoke(this, EventArgs.Empty);
 			Device.Current.Post(owner.UpdateFocus);
 		}
 

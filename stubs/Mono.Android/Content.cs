@@ -103,11 +103,9 @@ namespace Android.Content
 		public Intent SetType(string type) { Type = type; return this; }
 		public Intent PutExtra(string name, string value) { Extras[name] = value; return this; }
 		public Intent PutExtra(string name, string[] value) { Extras[name] = value; return this; }
-		public Intent PutExtra(string name, int value) { Extras[name] = value; return this; }
 		public Intent PutExtra(string name, Android.OS.IParcelable value) { Extras[name] = value; return this; }
 
 		public string GetStringExtra(string name) => Extras.TryGetValue(name, out var v) ? v as string : null;
-		public int GetIntExtra(string name, int defaultValue) => Extras.TryGetValue(name, out var v) && v is int i ? i : defaultValue;
 		public Java.Lang.Object GetParcelableExtra(string name) => Extras.TryGetValue(name, out var v) ? v as Java.Lang.Object : null;
 
 		public static Intent CreateChooser(Intent target, string title)
@@ -148,7 +146,6 @@ namespace Android.Content
 		ISharedPreferencesEditor PutBoolean(string key, bool value);
 		ISharedPreferencesEditor PutLong(string key, long value);
 		void Apply();
-		bool Commit();
 	}
 
 	/// <summary>Typed values kept in memory and written to a file on every apply, so they survive a restart.</summary>
@@ -207,9 +204,7 @@ namespace Android.Content
 			public ISharedPreferencesEditor PutBoolean(string key, bool value) => put(key, "boolean", value);
 			public ISharedPreferencesEditor PutLong(string key, long value) => put(key, "long", value);
 
-			public void Apply() => Commit();
-
-			public bool Commit()
+			public void Apply()
 			{
 				lock (prefs.values)
 				{
@@ -222,7 +217,6 @@ namespace Android.Content
 					Directory.CreateDirectory(Path.GetDirectoryName(prefs.file));
 					File.WriteAllText(prefs.file, JsonSerializer.Serialize(prefs.values, options));
 				}
-				return true;
 			}
 		}
 	}

@@ -33,7 +33,6 @@ namespace Android.Views
 		public Android.Graphics.Color BackgroundColor { get; private set; }
 		public int Width => Parent?.Width ?? width;
 		public int Height => Parent?.Height ?? height;
-		public int MeasuredWidth => Width;
 		public int MeasuredHeight => Height;
 
 		public event EventHandler Click;
@@ -51,8 +50,6 @@ namespace Android.Views
 			Animation = animation;
 			animation.Run(this);
 		}
-
-		public void ClearAnimation() => Animation = null;
 
 		public void SetBackgroundColor(Android.Graphics.Color color) => BackgroundColor = color;
 

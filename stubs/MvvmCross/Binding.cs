@@ -140,8 +140,6 @@ namespace MvvmCross.Binding.BindingContext
 				return;
 			var property = source.GetType().GetProperty(path);
 			var value = targetProperty.GetValue(target);
-			if (Converter != null)
-				value = Converter.ConvertBack(value, property.PropertyType, Parameter, CultureInfo.CurrentUICulture);
 			property.SetValue(source, System.Convert.ChangeType(value, property.PropertyType, CultureInfo.InvariantCulture));
 		}
 
@@ -266,9 +264,6 @@ namespace MvvmCross.Plugins.Visibility
 
 		public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
 			=> IsVisible(value) ? ViewStates.Visible : ViewStates.Gone;
-
-		public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
-			=> ((ViewStates)value == ViewStates.Visible) == IsVisible(true);
 	}
 
 	public class MvxInvertedVisibilityValueConverter : MvxVisibilityValueConverter

@@ -18,41 +18,22 @@ namespace MvvmCross.Platform
 
 		public static T Resolve<T>() where T : class => (T)container.Resolve(typeof(T));
 
-		public static bool TryResolve<T>(out T resolved) where T : class
-		{
-			resolved = container.CanResolve(typeof(T)) ? Resolve<T>() : null;
-			return resolved != null;
-		}
-
-		public static bool CanResolve<T>() where T : class => container.CanResolve(typeof(T));
-
 		public static void RegisterSingleton<TInterface>(TInterface instance) where TInterface : class
-			=> container.Register(typeof(TInterface), () => instance, true);
-
-		public static void RegisterSingleton<TInterface>(Func<TInterface> constructor) where TInterface : class
-			=> container.Register(typeof(TInterface), constructor, true);
+			=> container.Register(typeof(TInterface), () => instance);
 
 		public static void LazyConstructAndRegisterSingleton<TInterface>(Func<TInterface> constructor) where TInterface : class
-			=> container.Register(typeof(TInterface), constructor, true);
+			=> container.Register(typeof(TInterface), constructor);
 
 		public static void LazyConstructAndRegisterSingleton<TInterface, TType>() where TInterface : class where TType : class, TInterface
-			=> container.Register(typeof(TInterface), () => container.Construct(typeof(TType)), true);
-
-		public static void ConstructAndRegisterSingleton<TInterface, TType>() where TInterface : class where TType : class, TInterface
-			=> RegisterSingleton((TInterface)container.Construct(typeof(TType)));
-
-		public static void RegisterType<TFrom, TTo>() where TFrom : class where TTo : class, TFrom
-			=> container.Register(typeof(TFrom), () => container.Construct(typeof(TTo)), false);
+			=> container.Register(typeof(TInterface), () => container.Construct(typeof(TType)));
 
 		/// <summary>Makes a type, resolving each of its constructor's parameters.</summary>
 		public static object IocConstruct(Type type) => container.Construct(type);
 
-		public static void Trace(string format, params object[] args) => Trace(MvxTraceLevel.Diagnostic, format, args);
-
-		public static void Trace(MvxTraceLevel level, string format, params object[] args)
+		public static void Trace(string format, params object[] args)
 		{
 			if (container.CanResolve(typeof(IMvxTrace)))
-				Resolve<IMvxTrace>().Trace(level, "mvx", format, args);
+				Resolve<IMvxTrace>().Trace(MvxTraceLevel.Diagnostic, "mvx", format, args);
 		}
 	}
 
@@ -69,15 +50,12 @@ namespace MvvmCross.Platform.IoC
 	{
 		readonly Dictionary<Type, Func<object>> resolvers = new Dictionary<Type, Func<object>>();
 
-		public void Register(Type type, Func<object> constructor, bool singleton)
+		/// <summary>A singleton, made by the constructor when it is first resolved.</summary>
+		public void Register(Type type, Func<object> constructor)
 		{
-			if (singleton)
-			{
-				var lazy = new Lazy<object>(constructor);
-				constructor = () => lazy.Value;
-			}
+			var lazy = new Lazy<object>(constructor);
 			lock (resolvers)
-				resolvers[type] = constructor;
+				resolvers[type] = () => lazy.Value;
 		}
 
 		public bool CanResolve(Type type)
@@ -142,7 +120,6 @@ namespace MvvmCross.Platform.Converters
 	public interface IMvxValueConverter
 	{
 		object Convert(object value, Type targetType, object parameter, CultureInfo culture);
-		object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture);
 	}
 
 	/// <summary>Converters by name, as bindings write them (Converter=Visibility).</summary>

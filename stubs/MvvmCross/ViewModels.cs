@@ -28,7 +28,6 @@ namespace MvvmCross.Core.ViewModels
 
 	public interface IMvxCommand : ICommand
 	{
-		void Execute();
 	}
 
 	public class MvxCommand : IMvxCommand
@@ -46,13 +45,7 @@ namespace MvvmCross.Core.ViewModels
 
 		public bool CanExecute(object parameter) => canExecute == null || canExecute();
 
-		public void Execute(object parameter) => Execute();
-
-		public void Execute()
-		{
-			if (CanExecute(null))
-				execute();
-		}
+		public void Execute(object parameter) => execute();
 	}
 
 	public class MvxCommand<T> : IMvxCommand
@@ -66,8 +59,6 @@ namespace MvvmCross.Core.ViewModels
 		public bool CanExecute(object parameter) => true;
 
 		public void Execute(object parameter) => execute((T)parameter);
-
-		public void Execute() => Execute(null);
 	}
 
 	public interface IMvxAppStart

@@ -24,7 +24,6 @@ namespace Xamarin.InAppBilling
 	{
 		public string ProductId { get; set; }
 		public string Price { get; set; }
-		public string Title { get; set; }
 		public string Type { get; set; } = ItemType.Product;
 	}
 
@@ -40,12 +39,12 @@ namespace Xamarin.InAppBilling
 	{
 		public static List<Product> Products { get; } = new List<Product>
 		{
-			new Product { ProductId = "onewordquiz.coinsforsale1", Price = "$0.99", Title = "350 coins" },
-			new Product { ProductId = "onewordquiz.coinsforsale2", Price = "$1.99", Title = "750 coins" },
-			new Product { ProductId = "onewordquiz.coinsforsale3", Price = "$4.99", Title = "2000 coins" },
-			new Product { ProductId = "onewordquiz.coinsforsale4", Price = "$9.99", Title = "4500 coins" },
-			new Product { ProductId = "onewordquiz.coinsforsale5", Price = "$24.99", Title = "12500 coins" },
-			new Product { ProductId = "onewordquiz.coinsforsale6", Price = "$99.99", Title = "50000 coins" },
+			new Product { ProductId = "onewordquiz.coinsforsale1", Price = "$0.99" },
+			new Product { ProductId = "onewordquiz.coinsforsale2", Price = "$1.99" },
+			new Product { ProductId = "onewordquiz.coinsforsale3", Price = "$4.99" },
+			new Product { ProductId = "onewordquiz.coinsforsale4", Price = "$9.99" },
+			new Product { ProductId = "onewordquiz.coinsforsale5", Price = "$24.99" },
+			new Product { ProductId = "onewordquiz.coinsforsale6", Price = "$99.99" },
 		};
 
 		/// <summary>Whether a purchase is paid. Never set outside tests.</summary>
@@ -103,7 +102,6 @@ namespace Xamarin.InAppBilling
 		public event OnProductPurchasedErrorDelegate OnProductPurchasedError;
 		public event OnPurchaseConsumedErrorDelegate OnPurchaseConsumedError;
 		public event InAppBillingProcessingErrorDelegate InAppBillingProcesingError;
-		public event Action OnUserCanceled;
 
 		public Task<IList<Product>> QueryInventoryAsync(IList<string> skuList, string itemType)
 		{
@@ -122,7 +120,6 @@ namespace Xamarin.InAppBilling
 				var purchase = new Purchase { ProductId = product.ProductId, PurchaseState = PurchaseState.Purchased, PurchaseToken = Guid.NewGuid().ToString() };
 				BillingStore.Owned.Add(purchase);
 				var data = new Intent();
-				data.PutExtra("RESPONSE_CODE", 0);
 				data.PutExtra("INAPP_PURCHASE_DATA", JsonSerializer.Serialize(purchase));
 				data.PutExtra("INAPP_DATA_SIGNATURE", "");
 				return data;
@@ -136,7 +133,6 @@ namespace Xamarin.InAppBilling
 			if (resultCode != Result.Ok)
 			{
 				Device.Current.Write("billing: purchase cancelled");
-				OnUserCanceled?.Invoke();
 				return;
 			}
 			var purchaseData = data.GetStringExtra("INAPP_PURCHASE_DATA");
