@@ -111,6 +111,17 @@ namespace OneWordQuiz.Tests
 				Assert.Null(phone.Device.Find("btnFreeCoins"));
 				phone.Tap("textViewOK");
 
+				// time away is taken off once, however often the game comes back
+				phone.Settings.CountdownSetting = 1000;
+				phone.Settings.StopTimerSetting = DateTimeOffset.Now.AddSeconds(-100);
+				phone.Device.Back();
+				phone.Tap("OK");
+				phone.Tap("btnLevel1");
+				phone.Device.Back();
+				phone.Tap("OK");
+				phone.Tap("btnLevel1");
+				Assert.InRange(phone.Settings.CountdownSetting, 895, 900);
+
 				phone.Settings.CountdownSetting = 5;
 				phone.Settings.StopTimerSetting = DateTimeOffset.Now.AddSeconds(-10);
 				phone.Tap("getCoins");

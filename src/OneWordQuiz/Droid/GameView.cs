@@ -211,6 +211,7 @@ namespace OneWordQuiz.Droid
 				TimeSpan diff = DateTimeOffset.Now - settings.StopTimerSetting;
 				Mvx.Trace("TotalSeconds: {0}", diff.TotalSeconds);
 				countdown = settings.CountdownSetting = settings.CountdownSetting - (int)diff.TotalSeconds;
+				settings.StopTimerSetting = DateTimeOffset.Now;
 				if (countdown < 0){
 					ViewModel.UserCoins += ViewModel.FreeCoins;
 					soundManager.PlaySound("freecoins");
