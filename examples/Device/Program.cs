@@ -62,8 +62,7 @@ class Program
 							Console.WriteLine("(nothing took the tap)");
 						break;
 					case "slide":
-						var slide = line.Trim().Split(' ');
-						device.Slide(slide[1], int.Parse(slide[2]));
+						device.Slide(words[1], int.Parse(words[2]));
 						break;
 					case "back": device.Back(); break;
 					case "wait": device.Wait(double.Parse(words[1])); break;

@@ -48,7 +48,7 @@ namespace Android.Views
 		public void StartAnimation(Android.Views.Animations.Animation animation)
 		{
 			Animation = animation;
-			animation.Run(this);
+			animation.Run();
 		}
 
 		public void SetBackgroundColor(Android.Graphics.Color color) => BackgroundColor = color;
@@ -260,7 +260,7 @@ namespace Android.Views.Animations
 
 		public void SetInterpolator(Context context, int resID) => Interpolator = new AccelerateDecelerateInterpolator();
 
-		internal void Run(Android.Views.View view)
+		internal void Run()
 		{
 			var device = Device.Current;
 			device.Post(() =>
@@ -288,13 +288,11 @@ namespace Android.Views.Animations
 
 	public class AnimationSet : Animation
 	{
-		readonly List<Animation> animations = new List<Animation>();
-
 		public AnimationSet(bool shareInterpolator) { }
 
+		/// <summary>The set lasts as long as its longest part.</summary>
 		public void AddAnimation(Animation animation)
 		{
-			animations.Add(animation);
 			Duration = Math.Max(Duration, animation.Duration);
 		}
 	}

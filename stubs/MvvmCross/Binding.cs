@@ -76,7 +76,7 @@ namespace MvvmCross.Binding.BindingContext
 	class MvxBinding : IDisposable
 	{
 		readonly object target;
-		readonly string targetName, path;
+		readonly string targetName, path, sourceName;
 		readonly object source;
 		bool updating;
 
@@ -86,6 +86,7 @@ namespace MvvmCross.Binding.BindingContext
 			this.targetName = targetName;
 			this.source = source;
 			this.path = path;
+			sourceName = Regex.Match(path, @"^\w+").Value;
 		}
 
 		public IMvxValueConverter Converter { get; set; }
@@ -129,7 +130,7 @@ namespace MvvmCross.Binding.BindingContext
 
 		void sourceChanged(object sender, PropertyChangedEventArgs e)
 		{
-			if (string.IsNullOrEmpty(e.PropertyName) || e.PropertyName == Regex.Match(path, @"^\w+").Value)
+			if (string.IsNullOrEmpty(e.PropertyName) || e.PropertyName == sourceName)
 				update();
 		}
 
