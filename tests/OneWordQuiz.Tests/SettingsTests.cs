@@ -1,3 +1,5 @@
+using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -22,7 +24,13 @@ namespace OneWordQuiz.Tests
 				phone.Settings.SoundVolumeSetting = 0.5f;
 				phone.Settings.AllowedLevelSetting = 2;
 				phone.Settings.IsAdsVisibleSetting = false;
+				var stop = new DateTimeOffset(2026, 12, 18, 14, 30, 5, TimeSpan.FromHours(1));
+				CultureInfo.CurrentCulture = new CultureInfo("en-US");
+				phone.Settings.StopTimerSetting = stop;
 				phone.Restart();
+				// the device's region changed while the app was away
+				CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+				Assert.Equal(stop, phone.Settings.StopTimerSetting);
 
 				Assert.Equal(405, phone.Settings.UserCoinsSetting);
 				Assert.Equal(1, phone.Settings.QuestionNoSetting);

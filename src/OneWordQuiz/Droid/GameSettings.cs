@@ -45,7 +45,7 @@ namespace OneWordQuiz.Droid
         /// Captured as text once, at type initialization. A StopTimer value that was never saved
         /// therefore reads back as that moment, not as the current time.
         /// </summary>
-        static string StopTimerDefault = DateTimeOffset.Now.ToString();
+        static string StopTimerDefault = DateTimeOffset.Now.ToString(System.Globalization.CultureInfo.InvariantCulture);
         ISharedPreferences prefs;
         /// <summary>
         /// One editor lives as long as the instance. Each put stages a change on it, and save
@@ -666,15 +666,15 @@ namespace OneWordQuiz.Droid
         {
             get
             {
-                // Written with ToString and read with Parse, both in the current culture. The
-                // default text keeps whole seconds and the offset, so a value at 12:00:00.750
-                // reads back as 12:00:00.
-                var val = DateTimeOffset.Parse(getString(StopTimerKeyName, StopTimerDefault));
+                // Written with ToString and read with Parse, both in the invariant culture, so a
+                // change of the device's language or region doesn't change the text. The text keeps
+                // whole seconds and the offset, so a value at 12:00:00.750 reads back as 12:00:00.
+                var val = DateTimeOffset.Parse(getString(StopTimerKeyName, StopTimerDefault), System.Globalization.CultureInfo.InvariantCulture);
                 return val;
             }
             set
             {
-                if (putString(StopTimerKeyName, value.ToString()))
+                if (putString(StopTimerKeyName, value.ToString(System.Globalization.CultureInfo.InvariantCulture)))
                     save();
             }
         }
