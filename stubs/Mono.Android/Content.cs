@@ -30,6 +30,8 @@ namespace Android.Content
 
 		public virtual void StartActivity(Intent intent)
 		{
+			if (!(this is Android.App.Activity) && !intent.Flags.HasFlag(ActivityFlags.NewTask))
+				throw new Android.Util.AndroidRuntimeException("Calling startActivity() from outside of an Activity context requires the FLAG_ACTIVITY_NEW_TASK flag.");
 			if (intent.ComponentType != null)
 				Android.App.Activity.Start(intent);
 			else

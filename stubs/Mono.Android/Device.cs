@@ -153,7 +153,7 @@ namespace Android.Runtime
 		public void Launch()
 		{
 			var launcher = App.GetTypes().First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
-			Application.StartActivity(new Intent(Application, launcher));
+			Application.StartActivity(new Intent(Application, launcher).AddFlags(ActivityFlags.NewTask));
 			Settle();
 		}
 

@@ -142,9 +142,17 @@ namespace Android.Media
 			return loaded.Count;
 		}
 
+		public bool Unload(int soundID)
+		{
+			if (soundID < 1 || soundID > loaded.Count || loaded[soundID - 1] == null)
+				return false;
+			loaded[soundID - 1] = null;
+			return true;
+		}
+
 		public int Play(int soundID, float leftVolume, float rightVolume, int priority, int loop, float rate)
 		{
-			if (soundID < 1 || soundID > loaded.Count)
+			if (soundID < 1 || soundID > loaded.Count || loaded[soundID - 1] == null)
 				return 0;
 			Device.Current.Write(FormattableString.Invariant($"sound: {loaded[soundID - 1]} volume {leftVolume:0.##}"));
 			return soundID;
@@ -165,7 +173,9 @@ namespace Android.Media
 			return new MediaPlayer(Path.GetFileName(Device.Current.Name(resid)));
 		}
 
-		public bool IsPlaying { get; private set; }
+		bool playing, disposed;
+
+		public bool IsPlaying => disposed ? throw new ObjectDisposedException(name) : playing;
 		public bool Looping { get; set; }
 
 		public void SetVolume(float leftVolume, float rightVolume) => volume = leftVolume;
@@ -174,17 +184,17 @@ namespace Android.Media
 
 		public void Start()
 		{
-			IsPlaying = true;
+			playing = true;
 			Device.Current.Write(FormattableString.Invariant($"music: {name} volume {volume:0.##}{(Looping ? " looping" : "")}"));
 		}
 
 		public void Pause()
 		{
-			IsPlaying = false;
+			playing = false;
 			Device.Current.Write("music paused: " + name);
 		}
 
-		public void Dispose() => IsPlaying = false;
+		public void Dispose() => disposed = true;
 	}
 }
 
@@ -273,6 +283,11 @@ namespace Android.Util
 	{
 		public int WidthPixels { get; set; }
 		public int HeightPixels { get; set; }
+	}
+
+	public class AndroidRuntimeException : Exception
+	{
+		public AndroidRuntimeException(string message) : base(message) { }
 	}
 
 	public interface IAttributeSet

@@ -93,7 +93,7 @@ namespace MvvmCross.Droid.Platform
 		{
 			var name = viewModelType.Name.Substring(0, viewModelType.Name.Length - "Model".Length);
 			var view = app.GetTypes().First(t => t.Name == name);
-			Application.Context.StartActivity(new Intent(Application.Context, view));
+			Application.Context.StartActivity(new Intent(Application.Context, view).AddFlags(ActivityFlags.NewTask));
 			return true;
 		}
 

@@ -840,10 +840,10 @@ namespace OneWordQuiz.Droid
 				textToEditDict.Add (textView.Id, editText.Id);			
 				Mvx.Trace ("Exposed Before {0}", ViewModel.UserAnswer);				
 				if (string.IsNullOrEmpty (ViewModel.UserAnswer)) {
-					ViewModel.UserAnswer = letter;
+					ViewModel.UserAnswer = letter.PadLeft (index + 1);
 				} else {
 					if (index > ViewModel.UserAnswer.Length - 1) {
-						ViewModel.UserAnswer += letter;
+						ViewModel.UserAnswer = ViewModel.UserAnswer.PadRight (index) + letter;
 					} else {
 						StringBuilder sb = new StringBuilder (ViewModel.UserAnswer);
 						sb [index] = Convert.ToChar (letter);

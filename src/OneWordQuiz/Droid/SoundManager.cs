@@ -2,7 +2,7 @@
  * Plays short effects through one SoundPool and tracks through one MediaPlayer per name, reading
  * volumes from IGameSettings each time something starts. LoadAllSounds and LoadAllMusic fill the
  * two name-keyed dictionaries first. PlayMusic, PauseMusic and DisposeMusic throw for a name that
- * was never loaded, while PlaySound returns false instead.
+ * was never loaded or was disposed, while PlaySound returns false instead.
  */
 using System.Collections.Generic;
 
@@ -69,6 +69,7 @@ namespace OneWordQuiz.Droid
         public void DisposeMusic(string music)
         {
             musicList[music].Dispose();
+            musicList.Remove(music);
         }
 
         public void DisposeAllMusic()
@@ -120,6 +121,8 @@ namespace OneWordQuiz.Droid
 
         public void ClearAllSounds()
         {
+            foreach (var sound in sounds.Values)
+                soundPool.Unload(sound);
             sounds.Clear();
 
         }

@@ -24,6 +24,7 @@ namespace OneWordQuiz.Droid
         private ViewGroup layout;
         private ButtonAnimation buttonsAnimation;
         private const int showReminderOn = 6;
+        private System.EventHandler appStoreNotFound;
 
         protected override void OnCreate(Bundle bundle)
         {
@@ -52,6 +53,12 @@ namespace OneWordQuiz.Droid
         protected override void OnStop()
         {
             base.OnStop();
+        }
+
+        protected override void OnDestroy()
+        {
+            AndroidPlaystoreAudit.Instance.AppStoreNotFound -= appStoreNotFound;
+            base.OnDestroy();
         }
 
         private void checkLanguage()
@@ -94,7 +101,7 @@ namespace OneWordQuiz.Droid
       AndroidPlaystoreAudit.Instance.DontRemindButtonText = Resources.GetString(Resource.String.RateDialogDontShowAgain);
       AndroidPlaystoreAudit.Instance.RemindLaterButtonText = Resources.GetString(Resource.String.RateDialogRemindMe);
 
-      AndroidPlaystoreAudit.Instance.AppStoreNotFound += (sender, e) =>
+      AndroidPlaystoreAudit.Instance.AppStoreNotFound += appStoreNotFound = (sender, e) =>
       {
           Toast.MakeText(this, "Cannot find appstore", ToastLength.Long).Show();
       };

@@ -187,12 +187,14 @@ namespace OneWordQuiz.Droid.Helpers
             {
                 var uri = Android.Net.Uri.Parse("market://details?id=" + packageInfo.PackageName);
                 Intent intent = new Intent(Intent.ActionView, uri);
+                intent.AddFlags(ActivityFlags.NewTask);
                 context.StartActivity(intent);
             }
             catch (Android.Content.ActivityNotFoundException exception)
             {
                 var uri = Android.Net.Uri.Parse("http://play.google.com/store/apps/details?id=" + packageInfo.PackageName);
                 Intent intent = new Intent(Intent.ActionView, uri);
+                intent.AddFlags(ActivityFlags.NewTask);
                 context.StartActivity(intent);
             }
         }
