@@ -131,30 +131,25 @@ namespace Android.Media
 	/// <summary>Short sounds: loading checks the raw resource, playing writes its name and volume to the device's log.</summary>
 	public class SoundPool : Java.Lang.Object
 	{
-		readonly List<string> loaded = new List<string>();
+		readonly Dictionary<int, string> loaded = new Dictionary<int, string>();
+		int lastID;
 
 		public SoundPool(int maxStreams, Stream streamType, int srcQuality) { }
 
 		public int Load(Context context, int resId, int priority)
 		{
 			Device.Current.ResourceFile(resId);
-			loaded.Add(Path.GetFileName(Device.Current.Name(resId)));
-			return loaded.Count;
+			loaded[++lastID] = Path.GetFileName(Device.Current.Name(resId));
+			return lastID;
 		}
 
-		public bool Unload(int soundID)
-		{
-			if (soundID < 1 || soundID > loaded.Count || loaded[soundID - 1] == null)
-				return false;
-			loaded[soundID - 1] = null;
-			return true;
-		}
+		public bool Unload(int soundID) => loaded.Remove(soundID);
 
 		public int Play(int soundID, float leftVolume, float rightVolume, int priority, int loop, float rate)
 		{
-			if (soundID < 1 || soundID > loaded.Count || loaded[soundID - 1] == null)
+			if (!loaded.TryGetValue(soundID, out var name))
 				return 0;
-			Device.Current.Write(FormattableString.Invariant($"sound: {loaded[soundID - 1]} volume {leftVolume:0.##}"));
+			Device.Current.Write(FormattableString.Invariant($"sound: {name} volume {leftVolume:0.##}"));
 			return soundID;
 		}
 	}
