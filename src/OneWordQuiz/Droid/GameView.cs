@@ -242,9 +242,7 @@ namespace OneWordQuiz.Droid
 
 		void timer_Tick (object sender, object e)
 		{
-			int hours = 0;
-			int minutes = 0;
-			TimeSpan time = new TimeSpan (hours, minutes, countdown--);
+			TimeSpan time = new TimeSpan (0, 0, countdown--);
 			timerText = time.ToString("d\\d\\:h\\h\\:m\\m\\:s\\s", System.Globalization.CultureInfo.InvariantCulture);
 			Mvx.Trace("countdown: {0}", countdown.ToString());
 			RunOnUiThread (() => {
@@ -297,7 +295,7 @@ namespace OneWordQuiz.Droid
 
 			dialogGetCoins.CancelEvent += async (object cS, EventArgs cE) => {
 				isGetCoinsDialogVisible = false;
-				await SaveStuff();
+				await saveCountdown();
 			};
 
 			var layout = dialogGetCoins.FindViewById<ViewGroup>(Resource.Id.layout);
@@ -356,13 +354,13 @@ namespace OneWordQuiz.Droid
 			};
 			var layoutCoinsShare = dialogGetCoins.FindViewById<LinearLayout>(Resource.Id.layoutCoinsShare);
 			var layoutCoinsShareNoCoins = dialogGetCoins.FindViewById<TextView>(Resource.Id.textViewShareNoCoins);
-			layoutCoinsShareNoCoins.Text = Java.Lang.String.Format(Resources.GetString(Resource.String.getcoins_nocoins), (Java.Lang.Object)ViewModel.ShareCountSetting);
+			layoutCoinsShareNoCoins.Text = Java.Lang.String.Format(Resources.GetString(Resource.String.getcoins_nocoins), ViewModel.ShareCountSetting);
 
 			layoutCoinsShareNoCoins.Visibility = layoutCoinsShare.Visibility = ViewModel.ShareCountSetting == 0
 				? ViewStates.Gone
 				: ViewStates.Visible;
 
-			dialogGetCoins.FindViewById<TextView> (Resource.Id.txtAmtFree).Text = Java.Lang.String.Format(Resources.GetString(Resource.String.getcoins_free), (Java.Lang.Object)ViewModel.FreeCoins);
+			dialogGetCoins.FindViewById<TextView> (Resource.Id.txtAmtFree).Text = Java.Lang.String.Format(Resources.GetString(Resource.String.getcoins_free), ViewModel.FreeCoins);
 
 			textViewCoinsTimer = dialogGetCoins.FindViewById<TextView> (Resource.Id.txtCoinsAmtFreeTimer);
 			btnGetFreeCoins = dialogGetCoins.FindViewById<Button> (Resource.Id.btnFreeCoins);
@@ -377,7 +375,7 @@ namespace OneWordQuiz.Droid
 			dialogGetCoins.FindViewById<TextView> (Resource.Id.textViewOK).Click += async (object s, EventArgs arg) => {
 				dialogGetCoins.Dismiss();
 				isGetCoinsDialogVisible = false;
-				await SaveStuff();
+				await saveCountdown();
 				soundManager.PlaySound("click");
 			};
 
@@ -490,7 +488,7 @@ namespace OneWordQuiz.Droid
 		{
 			base.OnStop();
 			this.ViewModel.PropertyChanged -= viewModel_PropertyChanged;
-			await SaveStuff();
+			await saveCountdown();
 		}
 
 		protected override void OnResume() {
@@ -514,8 +512,8 @@ namespace OneWordQuiz.Droid
 			base.OnDestroy ();
 		}
 
-		private async Task SaveStuff(){
-			Mvx.Trace ("SaveStuff");
+		private async Task saveCountdown(){
+			Mvx.Trace ("saveCountdown");
 			await Task.Run (() => {
 				if (timer == null) {
 					Mvx.Trace ("Timer not running. Not saving");
@@ -569,10 +567,8 @@ namespace OneWordQuiz.Droid
 				soundManager.ClearAllSounds ();
 				helpers.LoadAllSounds ();
 			}
-			List<TextView> animViewList = new List<TextView>();
-			animViewList = textViewList;
-			animViewList.Shuffle ();
-			foreach (var textview in animViewList) {
+			textViewList.Shuffle ();
+			foreach (var textview in textViewList) {
 				var anim = AnimationUtils.LoadAnimation (this, Resource.Animation.flip);
 				anim.StartOffset = textViewList.IndexOf (textview) * 150;
 				textview.StartAnimation (anim);
@@ -756,10 +752,10 @@ namespace OneWordQuiz.Droid
 			int [] location2 = new int [2];
 			textView.GetLocationOnScreen (location2);
 			animTextView.Text = textView.Text;
-			Android.Widget.RelativeLayout.LayoutParams parmas = new Android.Widget.RelativeLayout.LayoutParams (ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
-			parmas.LeftMargin = location1[0];
-			parmas.TopMargin = location1[1] - topOffset;
-			animTextView.LayoutParameters = parmas;
+			Android.Widget.RelativeLayout.LayoutParams layoutParams = new Android.Widget.RelativeLayout.LayoutParams (ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
+			layoutParams.LeftMargin = location1[0];
+			layoutParams.TopMargin = location1[1] - topOffset;
+			animTextView.LayoutParameters = layoutParams;
 
 			if(animSet == null)
 				animSet = new AnimationSet(false);
@@ -788,10 +784,10 @@ namespace OneWordQuiz.Droid
 			int [] location2 = new int [2];
 			textView.GetLocationOnScreen (location2);
 			animTextView.Text = textView.Text;
-			Android.Widget.RelativeLayout.LayoutParams parmas = new Android.Widget.RelativeLayout.LayoutParams (ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
-			parmas.LeftMargin = location2[0];
-			parmas.TopMargin = location2[1] - topOffset;
-			animTextView.LayoutParameters = parmas;
+			Android.Widget.RelativeLayout.LayoutParams layoutParams = new Android.Widget.RelativeLayout.LayoutParams (ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
+			layoutParams.LeftMargin = location2[0];
+			layoutParams.TopMargin = location2[1] - topOffset;
+			animTextView.LayoutParameters = layoutParams;
 
 			if(animSet == null)
 				animSet = new AnimationSet(false);
@@ -1052,21 +1048,21 @@ namespace OneWordQuiz.Droid
 		private void createTempTextView()
 		{
 			animTextView = (TextView)li.Inflate (Resource.Layout.TempTextView, null);
-			Android.Widget.RelativeLayout.LayoutParams parmas = new Android.Widget.RelativeLayout.LayoutParams (ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
-			parmas.LeftMargin = 0;
-			parmas.TopMargin = 0;
-			layout.AddView (animTextView,parmas);
+			Android.Widget.RelativeLayout.LayoutParams layoutParams = new Android.Widget.RelativeLayout.LayoutParams (ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
+			layoutParams.LeftMargin = 0;
+			layoutParams.TopMargin = 0;
+			layout.AddView (animTextView,layoutParams);
 			animTextView.Visibility = ViewStates.Gone;
 		}
 
 		public override async void OnBackPressed(){
 			if(timer != null){
-				await SaveStuff();
+				await saveCountdown();
 			}
 			string okCancelTitle = "dialogtitle_game_exit";
 			string okCancelMessage = "dialogmessage_game_exit";
-			bool trueOrFalse = await Mvx.Resolve<IUserInteraction>().ConfirmAsync(okCancelMessage, okCancelTitle, "OK", "Cancel");
-			if (trueOrFalse) {
+			bool confirmed = await Mvx.Resolve<IUserInteraction>().ConfirmAsync(okCancelMessage, okCancelTitle, "OK", "Cancel");
+			if (confirmed) {
 				Finish ();
 			}
 		}
