@@ -586,11 +586,8 @@ namespace OneWordQuiz.Droid
                     save();
             }
         }
-        /// <summary>
-        /// IsNameAskedSetting below forwards to this property, so both spellings share one key and
-        /// default to false.
-        /// </summary>
-        public bool IsNameAskedsetting
+
+        public bool IsNameAskedSetting
         {
             get
             {
@@ -676,22 +673,6 @@ namespace OneWordQuiz.Droid
             {
                 if (putString(StopTimerKeyName, value.ToString(System.Globalization.CultureInfo.InvariantCulture)))
                     save();
-            }
-        }
-
-        /// <summary>
-        /// Second spelling of the name-asked flag. Both get and set delegate to IsNameAskedsetting.
-        /// </summary>
-        public bool IsNameAskedSetting
-        {
-            get
-            {
-                return IsNameAskedsetting;
-            }
-
-            set
-            {
-                IsNameAskedsetting = value;
             }
         }
     }
