@@ -52,11 +52,11 @@ namespace OneWordQuiz.Droid
 	   protected override void OnResume()
 		{
 			base.OnResume();
-			ViewModel.IsLevel1Allowed =  Convert.ToBoolean(1 == settings.AllowedLevelSetting); 
-            ViewModel.IsLevel2Allowed = Convert.ToBoolean(2 == settings.AllowedLevelSetting); 
-            ViewModel.IsLevel3Allowed = Convert.ToBoolean(3 == settings.AllowedLevelSetting); 
-            ViewModel.IsLevel4Allowed = Convert.ToBoolean(4 == settings.AllowedLevelSetting); 
-            ViewModel.IsLevel5Allowed = Convert.ToBoolean(5 == settings.AllowedLevelSetting); 
+			ViewModel.IsLevel1Allowed =  1 == settings.AllowedLevelSetting; 
+            ViewModel.IsLevel2Allowed = 2 == settings.AllowedLevelSetting; 
+            ViewModel.IsLevel3Allowed = 3 == settings.AllowedLevelSetting; 
+            ViewModel.IsLevel4Allowed = 4 == settings.AllowedLevelSetting; 
+            ViewModel.IsLevel5Allowed = 5 == settings.AllowedLevelSetting; 
 		}
 
 		public override void OnWindowFocusChanged(bool hasFocus)

@@ -52,7 +52,7 @@ namespace OneWordQuiz.Droid
                 // Only the track keyed "sneakycat" loops. For the A0001 model, Looping is left as
                 // the player already has it.
                 if (DeviceModel != "A0001")
-                    musicList[music].Looping = music == "sneakycat" ? true : false;
+                    musicList[music].Looping = music == "sneakycat";
                 musicList[music].SeekTo(0);
                 musicList[music].Start();
             }

@@ -132,7 +132,7 @@ namespace OneWordQuiz.Droid.Helpers
             get
             {
                 var endYear = DateTime.Now;
-                var startYear = new DateTime(2016, 1, 1);
+                var startYear = new DateTime(Constants.COPYRIGHT_YEAR_START, 1, 1);
 
                 string endMessage = null;
 

@@ -44,9 +44,9 @@ namespace OneWordQuiz.Droid.Helpers
             // its place and travels for 750 ms. It waits 1000 ms on first launch, else 250 ms.
             // Width is zero until the container has been laid out, and then the row does not move.
             Animation animation = new TranslateAnimation(-(layout.Width * (count + 1)), 0, 0, 0);
-            animation.Duration = ((count + 1) * 250);
+            animation.Duration = (count + 1) * 250;
             animation.SetInterpolator(context, Android.Resource.Animation.AnticipateOvershootInterpolator);
-            if (firstlaunch) { animation.StartOffset = (1000); } else { animation.StartOffset = (250); }
+            if (firstlaunch) { animation.StartOffset = 1000; } else { animation.StartOffset = 250; }
             animation.AnimationStart += (sender, e) => { layoutLevel.Visibility = ViewStates.Visible; };
             layoutLevel.StartAnimation(animation);
         }

@@ -49,13 +49,13 @@ namespace OneWordQuiz.Droid.Helpers
                         {
                             // A tagged TextView whose tag is neither of the two known values keeps
                             // its existing typeface.
-                            if(((TextView)child).Tag != null)
+                            if(child.Tag != null)
                             {
-                                if(((TextView)child).Tag.ToString() == "textViewQuestion")
+                                if(child.Tag.ToString() == "textViewQuestion")
                                 {
                                     ((TextView)child).SetTypeface(font, TypefaceStyle.Normal);
                                 }
-                                else if(((TextView)child).Tag.ToString() == "textview")
+                                else if(child.Tag.ToString() == "textview")
                                 {
                                     ((TextView)child).SetTypeface(fontTextView, TypefaceStyle.Bold);
                                 }
